@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class People3DGroupOnEnable : MonoBehaviour
+{
+    private void OnEnable()
+    {
+    }
+}
