@@ -1,0 +1,66 @@
+// The start: plays the engine's part. Loads the map scene named on the command line, runs its
+// frames and reads commands from standard input, one a line, printing the state after each.
+using System;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+if (args.Length == 0)
+{
+    Console.Error.WriteLine("usage: map1|map2|map3, then commands on standard input: wait SECONDS, key R|Y, click NAME, pref KEY VALUE");
+    return 2;
+}
+Engine.SceneBuilder = MapScene.Build;
+SceneManager.LoadScene(args[0]);
+Engine.Run(Engine.FrameTime);
+
+for (string line; (line = Console.ReadLine()) != null;)
+{
+    var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    if (words.Length == 0)
+        continue;
+    switch (words[0])
+    {
+        case "wait": Engine.Run(float.Parse(words[1])); break;
+        case "key": Engine.ReleaseKey(Enum.Parse<KeyCode>(words[1])); break;
+        case "click": Click(words[1]); break;
+        case "pref":
+            if (int.TryParse(words[2], out var value)) PlayerPrefs.SetInt(words[1], value);
+            else PlayerPrefs.SetString(words[1], words[2]);
+            break;
+        default: Console.Error.WriteLine("unknown command: " + line); continue;
+    }
+    Console.WriteLine(State());
+}
+return 0;
+
+// A UI button's call of a public handler of PlayerInGame or NGUI_Methods_Game.
+static void Click(string handler)
+{
+    foreach (MonoBehaviour target in new MonoBehaviour[] { UnityEngine.Object.FindObjectOfType<PlayerInGame>(), UnityEngine.Object.FindObjectOfType<NGUI_Methods_Game>() })
+        if (target?.GetType().GetMethod(handler, Type.EmptyTypes) is { } method)
+        {
+            method.Invoke(target, null);
+            return;
+        }
+    Console.Error.WriteLine("no handler: " + handler);
+}
+
+static string State()
+{
+    var car = PlayerInGame.PlayerCar;
+    var camera = UnityEngine.Object.FindObjectOfType<VehicleCamera>();
+    var state = $"t={Engine.time:F2} scene={SceneManager.GetActiveScene().name} CanResetCar={PlayerInGame.CanResetCar}";
+    if (car)
+    {
+        var forward = car.transform.forward;
+        var heading = (MathF.Atan2(forward.x, forward.z) * 180 / MathF.PI + 360) % 360;
+        state += $" car={car.name} pos={car.transform.position} heading={heading:F0}";
+    }
+    if (camera)
+        state += $" camera={(camera.PlayerCar ? camera.PlayerCar.name : "none")} LUT main={camera.GetComponent<AmplifyColorEffect>().AppliedLUT}";
+    if (car)
+        state += $" rear={car.transform.Find("Rear View Camera").GetComponent<AmplifyColorEffect>().AppliedLUT}";
+    return state;
+}

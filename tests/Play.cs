@@ -1,0 +1,39 @@
+using System;
+using Photon.Pun;
+using Photon.Realtime;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Plays the map scene as the example does: the engine stand-in is static, so every test loads a
+/// fresh scene with the saved car and LUT 0.
+/// </summary>
+static class Play
+{
+    public static void Map(string map, float seconds = 3f, string mode = GameProperties.SinglePlayer, int quality = 0)
+    {
+        if (PhotonNetwork.IsConnectedAndReady)
+            PhotonNetwork.DropConnection(DisconnectCause.None);
+        PlayerPrefs.SetInt(GamePrefs.Selected_Car_Pref, 0);
+        PlayerPrefs.SetInt(GamePrefs.Selected_LUT_Pref, 0);
+        PlayerPrefs.SetString(GamePrefs.Single_Multi_Pref, mode);
+        (GameManager.GraphicsQualityLevel, GameManager.MapCamViewActive, RCC_Customization.InCustomizeMode) = (quality, false, false);
+        Engine.SceneBuilder = MapScene.Build;
+        SceneManager.LoadScene(map);
+        Engine.Run(seconds);
+    }
+
+    public static void Key(KeyCode key, float seconds = 0.5f)
+    {
+        Engine.ReleaseKey(key);
+        Engine.Run(seconds);
+    }
+
+    public static GameObject Car => PlayerInGame.PlayerCar;
+
+    public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    public static float Heading(Transform t) => (MathF.Atan2(t.forward.x, t.forward.z) * 180 / MathF.PI + 360) % 360;
+}
