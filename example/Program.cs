@@ -2,14 +2,25 @@
 // frames and reads commands from standard input, one a line, printing the state after each.
 using System;
 using System.Globalization;
+using System.Linq;
+using Photon.Pun;
+using Photon.Realtime;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 if (args.Length == 0)
 {
-    Console.Error.WriteLine("usage: map1|map2|map3, then commands on standard input: wait SECONDS, key R|Y, click NAME, pref KEY VALUE");
+    Console.Error.WriteLine("usage: map1|map2|map3 [multi NICK ROOM], then commands on standard input: wait SECONDS, key R|Y, click NAME, pref KEY VALUE, join NAME, leave NAME, drop");
     return 2;
+}
+if (args.Length == 4 && args[1] == "multi")
+{
+    // The lobby's part: multiplayer mode, a nickname, the connection and the room.
+    PlayerPrefs.SetString(GamePrefs.Single_Multi_Pref, GameProperties.MultiPlayer);
+    PhotonNetwork.NickName = args[2];
+    PhotonNetwork.ConnectUsingSettings();
+    PhotonNetwork.JoinRoom(args[3]);
 }
 Engine.SceneBuilder = MapScene.Build;
 SceneManager.LoadScene(args[0]);
@@ -29,6 +40,9 @@ for (string line; (line = Console.ReadLine()) != null;)
             if (int.TryParse(words[2], out var value)) PlayerPrefs.SetInt(words[1], value);
             else PlayerPrefs.SetString(words[1], words[2]);
             break;
+        case "join": PhotonNetwork.PlayerEnters(words[1]); break;
+        case "leave": PhotonNetwork.PlayerLeaves(words[1]); break;
+        case "drop": PhotonNetwork.DropConnection(DisconnectCause.ServerTimeout); break;
         default: Console.Error.WriteLine("unknown command: " + line); continue;
     }
     Console.WriteLine(State());
@@ -56,11 +70,14 @@ static string State()
     {
         var forward = car.transform.forward;
         var heading = (MathF.Atan2(forward.x, forward.z) * 180 / MathF.PI + 360) % 360;
-        state += $" car={car.name} pos={car.transform.position} heading={heading:F0}";
+        var shadow = new[] { "map1", "map2", "map3" }.Where(map => car.transform.Find(map + "_MeshShadowReceiver").gameObject.activeSelf);
+        state += $" car={car.name} pos={car.transform.position} heading={heading:F0} shadow={string.Join(",", shadow)}";
     }
     if (camera)
         state += $" camera={(camera.PlayerCar ? camera.PlayerCar.name : "none")} LUT main={camera.GetComponent<AmplifyColorEffect>().AppliedLUT}";
     if (car)
         state += $" rear={car.transform.Find("Rear View Camera").GetComponent<AmplifyColorEffect>().AppliedLUT}";
+    if (GUILayout.Labels.Count > 0)
+        state += $" list=[{string.Join("|", GUILayout.Labels)}]";
     return state;
 }

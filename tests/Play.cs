@@ -12,10 +12,18 @@ using UnityEngine.SceneManagement;
 /// </summary>
 static class Play
 {
-    public static void Map(string map, float seconds = 3f, string mode = GameProperties.SinglePlayer, int quality = 0)
+    /// <summary>With a room, the lobby's part comes first: connected, in the room, in multiplayer mode.</summary>
+    public static void Map(string map, float seconds = 3f, string mode = GameProperties.SinglePlayer, int quality = 0, JoinType? room = null)
     {
         if (PhotonNetwork.IsConnectedAndReady)
             PhotonNetwork.DropConnection(DisconnectCause.None);
+        if (room != null)
+        {
+            mode = GameProperties.MultiPlayer;
+            PhotonNetwork.NickName = "Driver1";
+            PhotonNetwork.ConnectUsingSettings();
+            if (room == JoinType.JoinRoom) PhotonNetwork.JoinRoom("Room1"); else PhotonNetwork.CreateRoom("Room1");
+        }
         PlayerPrefs.SetInt(GamePrefs.Selected_Car_Pref, 0);
         PlayerPrefs.SetInt(GamePrefs.Selected_LUT_Pref, 0);
         PlayerPrefs.SetString(GamePrefs.Single_Multi_Pref, mode);
