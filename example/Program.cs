@@ -77,6 +77,15 @@ static string State()
         state += $" camera={(camera.PlayerCar ? camera.PlayerCar.name : "none")} LUT main={camera.GetComponent<AmplifyColorEffect>().AppliedLUT}";
     if (car)
         state += $" rear={car.transform.Find("Rear View Camera").GetComponent<AmplifyColorEffect>().AppliedLUT}";
+    var crowd = MapScene.Spectators.Where(spectator => spectator).ToList();
+    if (car && crowd.Count > 0)
+    {
+        var facingCar = crowd.Count(spectator => MapScene.Faces(spectator.transform, car.transform.position));
+        var facingCamera = MapScene.Lod3Spectators.Count(spectator => MapScene.Faces(spectator.transform, camera.transform.position));
+        var playing = crowd.Select(spectator => spectator.GetComponent<Animator>()).Where(animator => animator.enabled)
+            .GroupBy(animator => animator.state).Select(states => $"{states.Key}:{states.Count()}");
+        state += $" crowd: facing car {facingCar}/{crowd.Count}, LOD3 facing camera {facingCamera}/{MapScene.Lod3Spectators.Count}, playing [{string.Join(",", playing)}]";
+    }
     if (GUILayout.Labels.Count > 0)
         state += $" list=[{string.Join("|", GUILayout.Labels)}]";
     return state;

@@ -48,6 +48,10 @@ public class AnimatorsAnimationState : MonoBehaviour
         Invoke("StopInitialTempAnimation", Random.Range(0.32f, 0.46f));
         Invoke("DisableThisAnimator", Random.Range(0.56f, 0.67f));
         Invoke("AnimatorCullCompletely", Random.Range(0.58f, 0.82f));
+
+        // After the startup steps, the distance and the cheering chain repeat until OnDisable.
+        InvokeRepeating("DistanceToPlayerCar", Random.Range(0.85f, 1.05f), Random.Range(0.452f, 0.861f));
+        InvokeRepeating("UpdateMethod", Random.Range(0.9f, 1.2f), Random.Range(0.35f, 0.65f));
     }
 
     private void StartInitialTempAnimation()

@@ -14,7 +14,9 @@ public class DistanceToPlayerCar : MonoBehaviour
 
     private void Start()
     {
+        lookAtCarScript = GetComponent<AudienceLookAtCar>();
         InvokeRepeating("DistanceTo_PlayerCar", Random.Range(0.15f, 0.35f), Random.Range(0.08f, 0.25f));
+        InvokeRepeating("UpdateMethod", Random.Range(0.15f, 0.85f), Random.Range(0.25f, 0.65f));
     }
 
     private void UpdateMethod()
