@@ -9,7 +9,7 @@ using Photon.Pun;
 
 public static class MapScene
 {
-    /// <summary>The spectators of the last map loaded: near ones with their look-at, LOD3 ones, and the one that only idles.</summary>
+    /// <summary>The spectators of the last map loaded, near and LOD3 ones, and the one that only idles.</summary>
     public static readonly List<GameObject> Spectators = new(), Lod3Spectators = new();
     public static GameObject IdleSpectator;
 

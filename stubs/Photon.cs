@@ -10,7 +10,7 @@ namespace Photon.Realtime
 {
     public enum JoinType { CreateRoom, JoinRoom }
 
-    public enum DisconnectCause { None, ServerTimeout }
+    public enum DisconnectCause { ServerTimeout }
 
     public class Player
     {

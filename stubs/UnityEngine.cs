@@ -320,7 +320,7 @@ namespace UnityEngine
         public static float volume = 1f;
     }
 
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+    public enum AnimatorCullingMode { AlwaysAnimate, CullCompletely }
 
     /// <summary>Keeps the state it was last told to play and whether playback runs.</summary>
     public class Animator : Behaviour
@@ -352,7 +352,7 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; }
     [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
@@ -361,7 +361,8 @@ namespace UnityEngine
     public static class Engine
     {
         public const float FrameTime = 0.02f;
-        public static float time { get; private set; }
+        static int frames;
+        public static float time => frames * FrameTime;
 
         /// <summary>Builds the named scene's objects when it loads.</summary>
         public static Action<string> SceneBuilder;
@@ -379,13 +380,13 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (int frames = (int)MathF.Round(seconds / FrameTime); frames > 0; frames--) Frame();
+            for (int count = (int)MathF.Round(seconds / FrameTime); count > 0; count--) Frame();
         }
 
         static void Frame()
         {
             if (pendingScene != null) Load();
-            time += FrameTime;
+            frames++;
             (keysUp, keysReleased) = (keysReleased, new HashSet<KeyCode>());
             foreach (var b in Running().Where(b => !b.started)) { b.started = true; b.Send("Start"); }
             foreach (var b in Running()) b.Send("Update");

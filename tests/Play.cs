@@ -16,7 +16,7 @@ static class Play
     public static void Map(string map, float seconds = 3f, string mode = GameProperties.SinglePlayer, int quality = 0, JoinType? room = null)
     {
         if (PhotonNetwork.IsConnectedAndReady)
-            PhotonNetwork.DropConnection(DisconnectCause.None);
+            PhotonNetwork.DropConnection(DisconnectCause.ServerTimeout);
         if (room != null)
         {
             mode = GameProperties.MultiPlayer;
