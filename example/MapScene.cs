@@ -75,6 +75,9 @@ public static class MapScene
         }
     }
 
+    /// <summary>The heading in degrees, 0 along +z and 90 along +x.</summary>
+    public static float Heading(Transform t) => (MathF.Atan2(t.forward.x, t.forward.z) * 180 / MathF.PI + 360) % 360;
+
     /// <summary>Whether the object is turned toward the point with no tilt.</summary>
     public static bool Faces(Transform who, Vector3 point)
     {

@@ -68,10 +68,8 @@ static string State()
     var state = $"t={Engine.time:F2} scene={SceneManager.GetActiveScene().name} CanResetCar={PlayerInGame.CanResetCar}";
     if (car)
     {
-        var forward = car.transform.forward;
-        var heading = (MathF.Atan2(forward.x, forward.z) * 180 / MathF.PI + 360) % 360;
         var shadow = new[] { "map1", "map2", "map3" }.Where(map => car.transform.Find(map + "_MeshShadowReceiver").gameObject.activeSelf);
-        state += $" car={car.name} pos={car.transform.position} heading={heading:F0} shadow={string.Join(",", shadow)}";
+        state += $" car={car.name} pos={car.transform.position} heading={MapScene.Heading(car.transform):F0} shadow={string.Join(",", shadow)}";
     }
     if (camera)
         state += $" camera={(camera.PlayerCar ? camera.PlayerCar.name : "none")} LUT main={camera.GetComponent<AmplifyColorEffect>().AppliedLUT}";

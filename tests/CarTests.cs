@@ -17,7 +17,7 @@ public class CarTests
         Assert.InRange(car.transform.position.x, minX, maxX);
         Assert.Equal(y, car.transform.position.y, 3);
         Assert.InRange(car.transform.position.z, minZ, maxZ);
-        Assert.Equal(heading, Play.Heading(car.transform), 2);
+        Assert.Equal(heading, MapScene.Heading(car.transform), 2);
         Assert.Same(car, Play.Find<VehicleCamera>().PlayerCar);
         Assert.Same(car.GetComponent<VehicleControl>(), Play.Find<RCC_CustomizerExample>().vehicleControl);
         Assert.Equal(rearViewGrading, car.transform.Find("Rear View Camera").GetComponent<AmplifyColorEffect>().enabled);
@@ -49,7 +49,7 @@ public class CarTests
 
         var righted = Play.Car.transform;
         Assert.Equal(1f, righted.up.y, 3);
-        Assert.Equal(30f, Play.Heading(righted), 2);
+        Assert.Equal(30f, MapScene.Heading(righted), 2);
         Assert.Equal(-0.5f, righted.position.y - position.y, 3);
     }
 

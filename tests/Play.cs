@@ -1,4 +1,3 @@
-using System;
 using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
@@ -42,6 +41,4 @@ static class Play
     public static GameObject Car => PlayerInGame.PlayerCar;
 
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
-
-    public static float Heading(Transform t) => (MathF.Atan2(t.forward.x, t.forward.z) * 180 / MathF.PI + 360) % 360;
 }
