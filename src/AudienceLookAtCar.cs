@@ -24,6 +24,7 @@ public class AudienceLookAtCar : MonoBehaviour
     private void OnDisable()
     {
         PlayerInGame.OnPlayerCarUpdate -= Update_Person_Rotation;
+        CancelInvoke("UpdateMethod");
     }
 
     private void UpdateMethod()

@@ -25,6 +25,7 @@ public class Lod3AudienceLookAtCar : MonoBehaviour
     private void OnDisable()
     {
         PlayerInGame.OnPlayerCarUpdate -= Update_Person_Rotation;
+        CancelInvoke("UpdateMethod");
     }
 
     private void UpdateMethod()

@@ -543,7 +543,7 @@ public class PlayerInGame : MonoBehaviourPunCallbacks
 
     /// <summary>
     /// Checks only root objects that carry a VehicleControl. When one actor owns more than one car,
-    /// every such car this client owns is destroyed.
+    /// every such car this client owns is destroyed, but for the active PlayerCar.
     /// </summary>
     void CarsInRoom()
     {
@@ -583,7 +583,7 @@ public class PlayerInGame : MonoBehaviourPunCallbacks
                     {                        
                         if (view.OwnerActorNr == pv)
                         {
-                            if (view.IsMine)
+                            if (view.IsMine && view.gameObject != PlayerCar)
                             {
                                 PhotonNetwork.Destroy(view);
                             }

@@ -54,6 +54,15 @@ public class CrowdTests
             Engine.Run(1.5f);
             Assert.Equal(on, lookAt.enabled);
         }
+
+        // Switched off, the spectator turns no more, though its group still has the car close.
+        MoveCar(spectator.transform.position + new Vector3(250f, 0, 0));
+        Engine.Run(1.5f);
+        var target = spectator.transform.position + new Vector3(-250f, 0, 0);
+        MoveCar(target);
+        Engine.Run(1.5f);
+        Assert.False(lookAt.enabled);
+        Assert.False(MapScene.Faces(spectator.transform, target));
     }
 
     [Fact]
@@ -72,6 +81,11 @@ public class CrowdTests
         MoveCar(spectator.transform.position + new Vector3(300f, 0, 0));
         Engine.Run(4f);
         Assert.False(lookAt.enabled);
+
+        MoveCar(spectator.transform.position + new Vector3(-250f, 0, 0));
+        Engine.Run(4f);
+        Assert.False(lookAt.enabled);
+        Assert.False(MapScene.Faces(spectator.transform, camera.position));
     }
 
     [Fact]

@@ -62,7 +62,7 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void CarsInRoomDestroysThisClientsCarsWhenItOwnsMoreThanOne()
+    public void CarsInRoomDestroysThisClientsExtraCarsWhenItOwnsMoreThanOne()
     {
         Play.Map("map1", room: JoinType.JoinRoom);
         var first = Play.Car;
@@ -71,7 +71,8 @@ public class MultiplayerTests
         var others = new[] { 0, 1 }.Select(_ => PhotonNetwork.InstantiateFor(2, "PlayerCar3", new Vector3(0, 0, 0), Quaternion.Euler(new Vector3(0, 0, 0)))).ToArray();
         Engine.Run(1.5f);
 
-        Assert.False(first);
+        Assert.True(first);
+        Assert.Same(first, Play.Find<VehicleCamera>().PlayerCar);
         Assert.False(second);
         Assert.All(others, car => Assert.True(car));
     }
