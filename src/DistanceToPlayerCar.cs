@@ -26,14 +26,14 @@ public class DistanceToPlayerCar : MonoBehaviour
             return;
         }
 
-        // 4_0000f is 40_000, the square of 200 units. At exactly 40_000 neither branch runs and
+        // 40_000 is the square of 200 units. At exactly 40_000 neither branch runs and
         // the state is kept. areEnabled stops the enabled flag being set again on every call.
-        if (carDistance < 4_0000f && !areEnabled)
+        if (carDistance < 40_000f && !areEnabled)
         {
             lookAtCarScript.enabled = true;
             areEnabled = true;
         }
-        else if (carDistance > 4_0000f && areEnabled)
+        else if (carDistance > 40_000f && areEnabled)
         {
             lookAtCarScript.enabled = false;
             areEnabled = false;
