@@ -238,12 +238,12 @@ public class PlayerInGame : MonoBehaviourPunCallbacks
         // car lying on its roof, up is (0,-1,0), so the offset is -0.5 in y.
         if (playerCarTransform.up.y > 0f)
         {
-            lastKnownPos = playerCarTransform.transform.position + (playerCarTransform.up + new Vector3(0, -0.6f, 0));
-            lastKnownRot = playerCarTransform.transform.rotation;
+            lastKnownPos = playerCarTransform.position + (playerCarTransform.up + new Vector3(0, -0.6f, 0));
+            lastKnownRot = playerCarTransform.rotation;
         }
         else
         {
-            lastKnownPos = playerCarTransform.transform.position + (playerCarTransform.up + new Vector3(0, 0.5f, 0));
+            lastKnownPos = playerCarTransform.position + (playerCarTransform.up + new Vector3(0, 0.5f, 0));
             // LookRotation with the default world up drops the roll, so a flipped car returns
             // right side up with the same heading.
             lastKnownRot = Quaternion.LookRotation(playerCarTransform.forward);
