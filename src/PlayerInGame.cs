@@ -556,7 +556,7 @@ public class PlayerInGame : MonoBehaviourPunCallbacks
             var playerVehicles = new List<VehicleControl>();
 
             var viewList = new List<PhotonView>();
-            var viewActorNrLogTest = new List<int>();
+            var viewOwnerActorNrs = new List<int>();
 
             foreach (var rootGameObject in rootGameObjects)
             {
@@ -570,18 +570,18 @@ public class PlayerInGame : MonoBehaviourPunCallbacks
                 if (vhc.TryGetComponent(out PhotonView photonView))
                 {
                     viewList.Add(photonView);
-                    viewActorNrLogTest.Add(photonView.OwnerActorNr);
+                    viewOwnerActorNrs.Add(photonView.OwnerActorNr);
                 }
             }            
             // Example: owners [1, 2, 2] give duplicates [2].
-            var duplicates = viewActorNrLogTest.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => y.Key).ToList();            
+            var duplicates = viewOwnerActorNrs.GroupBy(x => x).Where(g => g.Count() > 1).Select(y => y.Key).ToList();            
             if (duplicates.Count() > 0)
             {                
-                foreach (var pv in duplicates)
+                foreach (var duplicateActorNr in duplicates)
                 {
                     foreach (var view in viewList)
                     {                        
-                        if (view.OwnerActorNr == pv)
+                        if (view.OwnerActorNr == duplicateActorNr)
                         {
                             if (view.IsMine && view.gameObject != PlayerCar)
                             {
