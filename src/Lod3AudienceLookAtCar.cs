@@ -64,9 +64,9 @@ public class Lod3AudienceLookAtCar : MonoBehaviour
     private void RotateTowards(Vector3 cameraPos)
     {
         // Keeping this object's own height makes the turn yaw-only.
-        Vector3 adjustedCarPos = new Vector3(cameraPos.x, transform.position.y, cameraPos.z);
+        Vector3 adjustedCameraPos = new Vector3(cameraPos.x, transform.position.y, cameraPos.z);
 
-        var targetRotation = Quaternion.LookRotation((adjustedCarPos - transform.position).normalized);
+        var targetRotation = Quaternion.LookRotation((adjustedCameraPos - transform.position).normalized);
         transform.rotation = targetRotation;
     }
 
